@@ -1,0 +1,13 @@
+namespace The_Heckler
+{
+  enum state
+  {
+    Load,
+    Title,
+    Play,
+    SDG,
+    Splash,
+    Highscores,
+    Awards
+  }
+}

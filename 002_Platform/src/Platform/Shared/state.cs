@@ -1,0 +1,13 @@
+namespace TEMPLATE
+{
+    enum state
+    {
+        Load,
+        Title,
+        Play,
+        SDG,
+        Splash,
+        Highscores,
+        Awards
+    }
+}
