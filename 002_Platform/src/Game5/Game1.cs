@@ -927,6 +927,14 @@ namespace TEMPLATE
             }
         }
 
+        void Highscores_Init()
+        {
+            for (int i = 0; i < Highscore.Score.Length; i++)
+            {
+                Highscore.Display[i] = Highscore.Score[i].Score1.ToString();
+                Highscore.Scale[i] = 0.75f;
+            }
+        }
         void Highscores_Nav()
         {
             Control = GamePad.GetState(Primary_Pad);

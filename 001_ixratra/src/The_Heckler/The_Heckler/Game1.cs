@@ -316,7 +316,7 @@ namespace The_Heckler
         private highscore Highscore = new highscore(false);
 
         // SDG Stuff
-        private sdg SDG = new sdg();
+        private ZoomState SDG = new ZoomState();
 
         public Game1()
         {
@@ -1478,6 +1478,14 @@ namespace The_Heckler
 
             if (!startNakedTimer && !Game_Over && Stage_Fade == Stage_Fade_Max && !Actor.Is_Responding && !Heckle.IsPlaying) spriteBatch.Draw(image_big_a, new Vector2(200, 360 + image_meter_top.Height / 2 - 50), null, Color.White, 0, new Vector2(image_big_a.Width / 2, 0), 1, SpriteEffects.None, 0);
         }
+        private void Highscores_Init()
+        {
+            for (int i = 0; i < Highscore.Score.Length; i++)
+            {
+                Highscore.Display[i] = Highscore.Score[i].Score1.ToString();
+                Highscore.Scale[i] = 0.75f;
+            }
+        }
         private void Highscores_Nav()
         {
             Control = GamePad.GetState((PlayerIndex)Primary_Pad);
@@ -1515,7 +1523,7 @@ namespace The_Heckler
                 Highscore.New = false;
                 if (Highscore.Entered == false)
                 {
-                    if (Score > Highscore.Score[Highscore.Score.Length - 1].Score)
+                    if (Score > Highscore.Score[Highscore.Score.Length - 1].Score1)
                     {
                         Highscore.Entered = true;
                         Highscore.New = true;
@@ -1554,17 +1562,17 @@ namespace The_Heckler
 
                         if (s.Length > 15) s = s.Remove(15, s.Length - 15);
 
-                        if (Score > Highscore.Score[Highscore.Score.Length - 1].Score)
+                        if (Score > Highscore.Score[Highscore.Score.Length - 1].Score1)
                         {
                             Highscore.Score[Highscore.Score.Length - 1].Name = s;
-                            Highscore.Score[Highscore.Score.Length - 1].Score = Score;
+                            Highscore.Score[Highscore.Score.Length - 1].Score1 = Score;
 
                             List<score> newScore = new List<score>();
                             for (int i = 0; i < Highscore.Score.Length; i++) newScore.Add(Highscore.Score[i]);
                             newScore.Sort(
                             delegate(score s1, score s2)
                             {
-                                return s2.Score.CompareTo(s1.Score);
+                                return s2.Score1.CompareTo(s1.Score1);
                             });
                             for (int i = 0; i < Highscore.Score.Length; i++) Highscore.Score[i] = newScore[i];
                         }
@@ -1767,7 +1775,7 @@ namespace The_Heckler
             for (int i = 0; i < Highscore.Score.Length; i++)
             {
                 Highscore.Score[i].Name = "........";
-                Highscore.Score[i].Score = 0;
+                Highscore.Score[i].Score1 = 0;
             }
         }
         private void Load_Set()
@@ -1775,7 +1783,7 @@ namespace The_Heckler
             for (int i = 0; i < Highscore.Score.Length; i++)
             {
                 Highscore.Score[i].Name = savegamedata.Scores[i].Name;
-                Highscore.Score[i].Score = savegamedata.Scores[i].Score;
+                Highscore.Score[i].Score1 = savegamedata.Scores[i].Score1;
             }
             Highscores_Init();
         }
@@ -1784,7 +1792,7 @@ namespace The_Heckler
             for (int i = 0; i < Highscore.Score.Length; i++)
             {
                 savegamedata.Scores[i].Name = Highscore.Score[i].Name;
-                savegamedata.Scores[i].Score = Highscore.Score[i].Score;
+                savegamedata.Scores[i].Score1 = Highscore.Score[i].Score1;
             }
         }
         private void Check_Profile()

@@ -5,7 +5,7 @@ namespace TEMPLATE
         Load,
         Title,
         Play,
-        SDG,
+        MIROVIA,
         Splash,
         Highscores,
         Awards

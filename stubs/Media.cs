@@ -1,0 +1,137 @@
+// Stand-ins for the parts of XNA 4's Microsoft.Xna.Framework.Media that MonoGame's DesktopGL lacks.
+// MediaPlayer hands songs on to MonoGame's player and adds the visualizer: samples and spectrum of the playing
+// song, decoded from its .ogg with NVorbis. Video and VideoPlayer stand in for video playback (a renderer, not
+// rebuilt): a video lasts for its duration and shows a blank frame of its size.
+extern alias MonoGame;
+using System;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.Reflection;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using NVorbis;
+using Player = MonoGame::Microsoft.Xna.Framework.Media.MediaPlayer;
+
+namespace Microsoft.Xna.Framework.Media
+{
+    public static class MediaPlayer
+    {
+        static readonly PropertyInfo Song_File = typeof(Song).GetProperty("FilePath", BindingFlags.Instance | BindingFlags.NonPublic);
+        static string Playing_File, Decoded_File;
+        static VorbisReader Decoder;
+
+        public static bool IsVisualizationEnabled { get; set; }
+        public static bool IsRepeating { get { return Player.IsRepeating; } set { Player.IsRepeating = value; } }
+        public static MediaState State { get { return Player.State; } }
+        public static TimeSpan PlayPosition { get { return Player.PlayPosition; } }
+
+        public static void Play(Song song)
+        {
+            Playing_File = (string)Song_File.GetValue(song);
+            Player.Play(song);
+        }
+        public static void Stop() { Player.Stop(); }
+        public static void Pause() { Player.Pause(); }
+        public static void Resume() { Player.Resume(); }
+
+        public static void GetVisualizationData(VisualizationData data)
+        {
+            float[] samples = new float[VisualizationData.Size * 2];
+            if (IsVisualizationEnabled && State == MediaState.Playing)
+            {
+                if (Decoded_File != Playing_File)
+                {
+                    if (Decoder != null) Decoder.Dispose();
+                    Decoder = new VorbisReader(Playing_File);
+                    Decoded_File = Playing_File;
+                }
+                float[] frames = new float[samples.Length * Decoder.Channels];
+                Decoder.TimePosition = PlayPosition < Decoder.TotalTime ? PlayPosition : Decoder.TotalTime;
+                int read = Decoder.ReadSamples(frames, 0, frames.Length) / Decoder.Channels;
+                for (int i = 0; i < read; i++)
+                    for (int c = 0; c < Decoder.Channels; c++) samples[i] += frames[i * Decoder.Channels + c] / Decoder.Channels;
+            }
+            for (int k = 0; k < VisualizationData.Size; k++)
+            {
+                data.Sample_Values[k] = MathHelper.Clamp(samples[k], -1, 1);
+                double re = 0, im = 0;
+                for (int n = 0; n < samples.Length; n++)
+                {
+                    re += samples[n] * Math.Cos(2 * Math.PI * k * n / samples.Length);
+                    im -= samples[n] * Math.Sin(2 * Math.PI * k * n / samples.Length);
+                }
+                // the amplitude in decibels, from -60 dB (0) to 0 dB (1)
+                double amplitude = 2 * Math.Sqrt(re * re + im * im) / samples.Length;
+                data.Frequency_Values[k] = amplitude > 0 ? MathHelper.Clamp((float)(1 + Math.Log10(amplitude) / 3), 0, 1) : 0;
+            }
+        }
+    }
+
+    public class VisualizationData
+    {
+        internal const int Size = 256;
+        internal readonly float[] Frequency_Values = new float[Size];
+        internal readonly float[] Sample_Values = new float[Size];
+
+        public ReadOnlyCollection<float> Frequencies { get; }
+        public ReadOnlyCollection<float> Samples { get; }
+
+        public VisualizationData()
+        {
+            Frequencies = new ReadOnlyCollection<float>(Frequency_Values);
+            Samples = new ReadOnlyCollection<float>(Sample_Values);
+        }
+    }
+
+    public sealed class Video
+    {
+        internal Texture2D Frame;
+
+        public TimeSpan Duration { get; internal set; }
+        public int Width { get; internal set; }
+        public int Height { get; internal set; }
+    }
+
+    public sealed class VideoPlayer
+    {
+        readonly Stopwatch Clock = new Stopwatch();
+        Video Playing;
+
+        // Content.Load<Video> reads a video's .xnb through the reader below; both games make a VideoPlayer before loading content.
+        static VideoPlayer()
+        {
+            ContentTypeReaderManager.AddTypeCreator("Microsoft.Xna.Framework.Content.VideoReader", () => new VideoReader());
+        }
+
+        public float Volume { get; set; } = 1;
+
+        public MediaState State
+        {
+            get { return Playing != null && Clock.Elapsed < Playing.Duration ? MediaState.Playing : MediaState.Stopped; }
+        }
+
+        public void Play(Video video)
+        {
+            Playing = video;
+            Clock.Restart();
+        }
+
+        public void Stop() { Playing = null; }
+
+        public Texture2D GetTexture() { return Playing == null ? null : Playing.Frame; }
+
+        class VideoReader : ContentTypeReader<Video>
+        {
+            protected override Video Read(ContentReader input, Video existingInstance)
+            {
+                input.ReadObject<string>();
+                Video video = new Video { Duration = TimeSpan.FromMilliseconds(input.ReadObject<int>()), Width = input.ReadObject<int>(), Height = input.ReadObject<int>() };
+                input.ReadObject<float>();
+                input.ReadObject<int>();
+                GraphicsDevice device = ((IGraphicsDeviceService)input.ContentManager.ServiceProvider.GetService(typeof(IGraphicsDeviceService))).GraphicsDevice;
+                video.Frame = new Texture2D(device, video.Width, video.Height);
+                return video;
+            }
+        }
+    }
+}
