@@ -18,7 +18,8 @@ namespace Microsoft.Xna.Framework.Media
     {
         static readonly PropertyInfo Song_File = typeof(Song).GetProperty("FilePath", BindingFlags.Instance | BindingFlags.NonPublic);
         static string Playing_File, Decoded_File;
-        static VorbisReader Decoder;
+        static float[] Decoded;
+        static int Decoded_Rate;
 
         public static bool IsVisualizationEnabled { get; set; }
         public static bool IsRepeating { get { return Player.IsRepeating; } set { Player.IsRepeating = value; } }
@@ -39,17 +40,9 @@ namespace Microsoft.Xna.Framework.Media
             float[] samples = new float[VisualizationData.Size * 2];
             if (IsVisualizationEnabled && State == MediaState.Playing)
             {
-                if (Decoded_File != Playing_File)
-                {
-                    if (Decoder != null) Decoder.Dispose();
-                    Decoder = new VorbisReader(Playing_File);
-                    Decoded_File = Playing_File;
-                }
-                float[] frames = new float[samples.Length * Decoder.Channels];
-                Decoder.TimePosition = PlayPosition < Decoder.TotalTime ? PlayPosition : Decoder.TotalTime;
-                int read = Decoder.ReadSamples(frames, 0, frames.Length) / Decoder.Channels;
-                for (int i = 0; i < read; i++)
-                    for (int c = 0; c < Decoder.Channels; c++) samples[i] += frames[i * Decoder.Channels + c] / Decoder.Channels;
+                if (Decoded_File != Playing_File) Decode(Playing_File);
+                int start = (int)(PlayPosition.TotalSeconds * Decoded_Rate);
+                for (int i = 0; i < samples.Length && start + i < Decoded.Length; i++) samples[i] = Decoded[start + i];
             }
             for (int k = 0; k < VisualizationData.Size; k++)
             {
@@ -64,6 +57,22 @@ namespace Microsoft.Xna.Framework.Media
                 double amplitude = 2 * Math.Sqrt(re * re + im * im) / samples.Length;
                 data.Frequency_Values[k] = amplitude > 0 ? MathHelper.Clamp((float)(1 + Math.Log10(amplitude) / 3), 0, 1) : 0;
             }
+        }
+
+        // the song's samples, its channels mixed to one
+        static void Decode(string file)
+        {
+            using (VorbisReader reader = new VorbisReader(file))
+            {
+                float[] frames = new float[reader.TotalSamples * reader.Channels];
+                int read = 0, count;
+                while (read < frames.Length && (count = reader.ReadSamples(frames, read, frames.Length - read)) > 0) read += count;
+                Decoded = new float[read / reader.Channels];
+                for (int i = 0; i < Decoded.Length; i++)
+                    for (int c = 0; c < reader.Channels; c++) Decoded[i] += frames[i * reader.Channels + c] / reader.Channels;
+                Decoded_Rate = reader.SampleRate;
+            }
+            Decoded_File = file;
         }
     }
 
