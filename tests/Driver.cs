@@ -129,11 +129,13 @@ public sealed class Driver : GameComponent
         }
     }
 
-    public void Until(Func<bool> condition, int max_frames = 1800)
+    // steps frames until the condition holds; fails after a minute
+    public void Until(Func<bool> condition)
     {
-        for (int i = 0; !condition(); i++)
+        Stopwatch waited = Stopwatch.StartNew();
+        while (!condition())
         {
-            if (i == max_frames || Ended) throw new TimeoutException("condition not met after " + i + " frames");
+            if (waited.Elapsed.TotalSeconds > 60 || Ended) throw new TimeoutException("condition not met after " + waited.Elapsed);
             Frames(1);
         }
     }
