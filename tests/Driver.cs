@@ -150,6 +150,13 @@ public sealed class Driver : GameComponent
         Frames(3);
     }
 
+    // moves down the menu to the item and takes it
+    public void Choose(int item)
+    {
+        for (int i = 0; i < item; i++) Tap(Down);
+        Tap(A);
+    }
+
     public void Stick(int axis, short value, int frames = 3)
     {
         SDL_JoystickSetVirtualAxis(Pad, axis, value);

@@ -12,12 +12,6 @@ public class TemplateJobs
         Assert.True(d.Get<bool>("DataLoaded"));
     }
 
-    static void Choose(Driver d, int item)
-    {
-        for (int i = 0; i < item; i++) d.Tap(Driver.Down);
-        d.Tap(Driver.A);
-    }
-
     [Fact]
     public void Start_comes_through_load_and_the_splash_to_the_title_and_its_music()
     {
@@ -70,7 +64,7 @@ public class TemplateJobs
         Driver.Run<Game1>(d =>
         {
             To_Menu(d);
-            Choose(d, 0);
+            d.Choose(0);
             d.Until_Screen("Play");
             Assert.Equal("music_play", d.Get<Cue>("Music").Name);
             d.Tap(Driver.Start);
@@ -100,7 +94,7 @@ public class TemplateJobs
         Driver.Run<Game1>(d =>
         {
             To_Menu(d);
-            Choose(d, 1);
+            d.Choose(1);
             Assert.False(d.Get<bool>("Music_Is_On"));
             Assert.Equal(0f, d.Get<float[]>("Volume._volume")[0]);
             d.Tap(Driver.A);
@@ -115,7 +109,7 @@ public class TemplateJobs
         Driver.Run<Game1>(d =>
         {
             To_Menu(d);
-            Choose(d, 2);
+            d.Choose(2);
             d.Until_Screen("MIROVIA");
             Assert.All(d.Get<object[]>("image_covers"), Assert.NotNull);
             Assert.Equal(28, d.Get<int>("DalsaZaSection.Image"));
@@ -141,7 +135,7 @@ public class TemplateJobs
         Driver.Run<Game1>(d =>
         {
             To_Menu(d);
-            Choose(d, 3);
+            d.Choose(3);
             d.Until_Screen("Awards");
             d.Stick(Driver.Left_Y, 32767, 30);
             Assert.True(d.Get<float>("Award_Y") < 0);
@@ -156,7 +150,7 @@ public class TemplateJobs
         Driver.Run<Game1>(d =>
         {
             To_Menu(d);
-            Choose(d, 4);
+            d.Choose(4);
             d.Frames(2);
             Assert.Contains("MESSAGE FOR PLAYER 1", d.Printed);
             Assert.Contains("A LIVE profile is also required", d.Printed);

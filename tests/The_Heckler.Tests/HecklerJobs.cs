@@ -24,16 +24,10 @@ public class HecklerJobs
         d.Until(() => d.Get<bool>("DataLoaded") && d.Get<int>("SaveGameRequested") == 0 && !d.Get<bool>("Press_Start"));
     }
 
-    static void Choose(Driver d, int item)
-    {
-        for (int i = 0; i < item; i++) d.Tap(Driver.Down);
-        d.Tap(Driver.A);
-    }
-
     static void Play(Driver d)
     {
         To_Menu(d);
-        Choose(d, 0);
+        d.Choose(0);
         Assert.Equal("Play", d.Screen);
         d.Until(() => d.Get<float>("Stage_Fade") == 120);
     }
@@ -149,7 +143,7 @@ public class HecklerJobs
         Driver.Run<Game1>(d =>
         {
             To_Menu(d);
-            Choose(d, 1);
+            d.Choose(1);
             d.Until_Screen("Highscores");
             Assert.Equal("Heckler Tester ", d.Get<score[]>("Highscore.Score")[0].Name);
             Assert.Equal(d.Get<score[]>("Highscore.Score")[0].Score1.ToString(), d.Get<string[]>("Highscore.Display")[0]);
@@ -213,7 +207,7 @@ public class HecklerJobs
         Driver.Run<Game1>(d =>
         {
             To_Menu(d);
-            Choose(d, 1);
+            d.Choose(1);
             d.Until_Screen("Highscores");
             Assert.All(d.Get<score[]>("Highscore.Score"), s => Assert.Equal("........", s.Name));
             Assert.All(d.Get<string[]>("Highscore.Display"), s => Assert.Equal("0", s));
@@ -228,7 +222,7 @@ public class HecklerJobs
         Driver.Run<Game1>(d =>
         {
             To_Menu(d);
-            Choose(d, 2);
+            d.Choose(2);
             Assert.False(d.Get<bool>("Music_Is_On"));
             Assert.Equal(0f, d.Get<float[]>("Volume._volume")[0]);
             d.Tap(Driver.A);
@@ -243,7 +237,7 @@ public class HecklerJobs
         Driver.Run<Game1>(d =>
         {
             To_Menu(d);
-            Choose(d, 3);
+            d.Choose(3);
             d.Until_Screen("SDG");
             Assert.All(d.Get<object[]>("image_covers"), Assert.NotNull);
             Assert.Equal(29, d.Get<int>("SDG.Image"));
@@ -269,7 +263,7 @@ public class HecklerJobs
         Driver.Run<Game1>(d =>
         {
             To_Menu(d);
-            Choose(d, 4);
+            d.Choose(4);
             d.Until_Screen("Awards");
             d.Stick(Driver.Left_Y, 32767, 30);
             Assert.True(d.Get<float>("Award_Y") < 0);
@@ -284,7 +278,7 @@ public class HecklerJobs
         Driver.Run<Game1>(d =>
         {
             To_Menu(d);
-            Choose(d, 5);
+            d.Choose(5);
             d.Frames(2);
             Assert.Contains("MESSAGE FOR PLAYER 1", d.Printed);
             d.Answer("0");
