@@ -58,7 +58,7 @@ public class HecklerJobs
     }
 
     [Fact]
-    public void Start_signs_in_then_makes_the_save_and_back_on_press_start_quits()
+    public void Start_signs_in_then_makes_or_opens_the_save_and_back_on_press_start_quits()
     {
         Driver.Run<Game1>(d =>
         {
@@ -77,8 +77,25 @@ public class HecklerJobs
             Assert.False(d.Get<bool>("Press_Start"));
             d.Tap(Driver.Back);
             Assert.True(d.Get<bool>("Press_Start"));
+            d.Tap(Driver.Start);
+            d.Until(() => d.Get<bool>("DataLoaded") && !d.Get<bool>("Press_Start"));
+            Assert.Equal(0, d.Get<int>("SaveGameRequested"));
+            Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(Save_File)), true);
+            d.Until(() => d.Get<bool>("Press_Start"));
+            d.Until_Screen("Title");
             d.Tap(Driver.Back);
             Assert.True(d.Has_Ended);
+        });
+        Directory.CreateDirectory(Path.GetDirectoryName(Save_File));
+        File.WriteAllText(Save_File, "not a save");
+        Driver.Run<Game1>(d =>
+        {
+            d.Until_Screen("Title");
+            d.Tap(Driver.Start);
+            d.Until_Screen("Title");
+            d.Tap(Driver.Start);
+            d.Until(() => d.Printed.Contains("Load Cancelled"));
+            Assert.True(d.Get<bool>("Press_Start"));
         });
     }
 
@@ -121,7 +138,7 @@ public class HecklerJobs
     }
 
     [Fact]
-    public void Heckling_him_off_stage_enters_a_highscore_that_is_saved_and_loaded_next_run()
+    public void Heckling_him_off_stage_enters_a_highscore_that_is_saved_loaded_next_run_and_sorted()
     {
         Driver.Run<Game1>(d =>
         {
@@ -148,6 +165,18 @@ public class HecklerJobs
             Assert.Equal("Heckler Tester ", d.Get<score[]>("Highscore.Score")[0].Name);
             Assert.Equal(d.Get<score[]>("Highscore.Score")[0].Score1.ToString(), d.Get<string[]>("Highscore.Display")[0]);
             Assert.Contains("<Score1>" + d.Get<score[]>("Highscore.Score")[0].Score1 + "</Score1>", File.ReadAllText(Save_File));
+        });
+        Driver.Run<Game1>(d =>
+        {
+            Guide.SimulateTrialMode = false;
+            Play(d);
+            Heckle(d, 20, () => d.Get<bool>("Game_Over"));
+            d.Answer(null);
+            d.Until_Screen("Highscores");
+            score[] scores = d.Get<score[]>("Highscore.Score");
+            Assert.Contains(scores, s => s.Name == Environment.UserName && s.Score1 == d.Get<int>("Score"));
+            Assert.Equal(2, scores.Count(s => s.Score1 > 0));
+            Assert.Equal(scores.Select(s => s.Score1).OrderByDescending(s => s), scores.Select(s => s.Score1));
         });
     }
 
