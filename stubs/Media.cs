@@ -20,6 +20,7 @@ namespace Microsoft.Xna.Framework.Media
         static string Playing_File, Decoded_File;
         static float[] Decoded;
         static int Decoded_Rate;
+        static readonly Stopwatch Played = new Stopwatch(); // MonoGame's PlayPosition is its decoder's, ahead of what is heard
 
         public static bool IsVisualizationEnabled { get; set; }
         public static bool IsRepeating { get { return Player.IsRepeating; } set { Player.IsRepeating = value; } }
@@ -30,10 +31,11 @@ namespace Microsoft.Xna.Framework.Media
         {
             Playing_File = (string)Song_File.GetValue(song);
             Player.Play(song);
+            Played.Restart();
         }
-        public static void Stop() { Player.Stop(); }
-        public static void Pause() { Player.Pause(); }
-        public static void Resume() { Player.Resume(); }
+        public static void Stop() { Player.Stop(); Played.Reset(); }
+        public static void Pause() { Player.Pause(); Played.Stop(); }
+        public static void Resume() { Player.Resume(); Played.Start(); }
 
         public static void GetVisualizationData(VisualizationData data)
         {
@@ -41,7 +43,7 @@ namespace Microsoft.Xna.Framework.Media
             if (IsVisualizationEnabled && State == MediaState.Playing)
             {
                 if (Decoded_File != Playing_File) Decode(Playing_File);
-                int start = (int)(PlayPosition.TotalSeconds * Decoded_Rate);
+                int start = (int)(Played.Elapsed.TotalSeconds * Decoded_Rate);
                 for (int i = 0; i < samples.Length && start + i < Decoded.Length; i++) samples[i] = Decoded[start + i];
             }
             for (int k = 0; k < VisualizationData.Size; k++)
