@@ -78,8 +78,6 @@ public sealed class Driver : GameComponent
         game.Components.Add(driver);
         // one Update and one Draw a frame, as on the Xbox, however slow this machine draws: SDL reads the pad once a frame
         game.IsFixedTimeStep = false;
-        // MonoGame keeps the pads of an earlier game of this process; SDL restarted with the new one
-        ((System.Collections.IDictionary)typeof(Microsoft.Xna.Framework.Input.GamePad).GetField("Gamepads", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         driver.Pad_Index = SDL_JoystickAttachVirtual(1, 6, 15, 1);
         driver.Pad = SDL_JoystickOpen(driver.Pad_Index);
         TextReader input = Console.In;
