@@ -21,6 +21,16 @@ namespace Microsoft.Xna.Framework.Media
         static float[] Decoded;
         static int Decoded_Rate;
         static readonly Stopwatch Played = new Stopwatch(); // MonoGame's PlayPosition is its decoder's, ahead of what is heard
+        static readonly double[] Cosine = new double[VisualizationData.Size * 2], Sine = new double[VisualizationData.Size * 2];
+
+        static MediaPlayer()
+        {
+            for (int n = 0; n < Cosine.Length; n++)
+            {
+                Cosine[n] = Math.Cos(2 * Math.PI * n / Cosine.Length);
+                Sine[n] = Math.Sin(2 * Math.PI * n / Sine.Length);
+            }
+        }
 
         public static bool IsVisualizationEnabled { get; set; }
         public static bool IsRepeating { get { return Player.IsRepeating; } set { Player.IsRepeating = value; } }
@@ -52,8 +62,8 @@ namespace Microsoft.Xna.Framework.Media
                 double re = 0, im = 0;
                 for (int n = 0; n < samples.Length; n++)
                 {
-                    re += samples[n] * Math.Cos(2 * Math.PI * k * n / samples.Length);
-                    im -= samples[n] * Math.Sin(2 * Math.PI * k * n / samples.Length);
+                    re += samples[n] * Cosine[k * n % samples.Length];
+                    im -= samples[n] * Sine[k * n % samples.Length];
                 }
                 // the amplitude in decibels, from -60 dB (0) to 0 dB (1)
                 double amplitude = 2 * Math.Sqrt(re * re + im * im) / samples.Length;
