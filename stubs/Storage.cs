@@ -16,7 +16,7 @@ namespace Microsoft.Xna.Framework.Storage
 
         public static IAsyncResult BeginShowSelector(PlayerIndex player, AsyncCallback callback, object state)
         {
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SavedGames");
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "SavedGames");
             Directory.CreateDirectory(folder);
             return Task.FromResult(new StorageDevice(folder));
         }
