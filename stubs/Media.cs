@@ -1,7 +1,7 @@
 // Stand-ins for the parts of XNA 4's Microsoft.Xna.Framework.Media that MonoGame's DesktopGL lacks.
-// MediaPlayer hands songs on to MonoGame's player and adds the visualizer: samples and spectrum of the playing
-// song, decoded from its .ogg with NVorbis. Video and VideoPlayer stand in for video playback (a renderer, not
-// rebuilt): a video lasts for its duration and shows a blank frame of its size.
+// MediaPlayer hands songs on to MonoGame's player, keeps the time the song has been heard, and adds the visualizer:
+// samples and spectrum of the playing song, decoded from its .ogg with NVorbis. Video and VideoPlayer stand in for
+// video playback (a renderer, not rebuilt): a video lasts for its duration and shows a blank frame of its size.
 extern alias MonoGame;
 using System;
 using System.Collections.ObjectModel;
@@ -35,7 +35,7 @@ namespace Microsoft.Xna.Framework.Media
         public static bool IsVisualizationEnabled { get; set; }
         public static bool IsRepeating { get { return Player.IsRepeating; } set { Player.IsRepeating = value; } }
         public static MediaState State { get { return Player.State; } }
-        public static TimeSpan PlayPosition { get { return Player.PlayPosition; } }
+        public static TimeSpan PlayPosition { get { return State == MediaState.Stopped ? TimeSpan.Zero : Played.Elapsed; } }
 
         public static void Play(Song song)
         {
