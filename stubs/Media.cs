@@ -53,7 +53,7 @@ namespace Microsoft.Xna.Framework.Media
             if (IsVisualizationEnabled && State == MediaState.Playing)
             {
                 if (Decoded_File != Playing_File) Decode(Playing_File);
-                int start = (int)(Played.Elapsed.TotalSeconds * Decoded_Rate);
+                int start = (int)(PlayPosition.TotalSeconds * Decoded_Rate);
                 for (int i = 0; i < samples.Length && start + i < Decoded.Length; i++) samples[i] = Decoded[start + i];
             }
             for (int k = 0; k < VisualizationData.Size; k++)
