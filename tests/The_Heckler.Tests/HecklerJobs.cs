@@ -191,6 +191,10 @@ public class HecklerJobs
             Assert.True(d.Get<bool>("Pause"));
             d.Tap(Driver.A);
             Assert.Contains("MESSAGE FOR PLAYER 1", d.Printed);
+            d.Answer("0");
+            d.Until(() => !Guide.IsVisible);
+            d.Frames(5);
+            Assert.Single(d.Printed.Split("MESSAGE FOR PLAYER 1").Skip(1));
         });
         Driver.Run<Game1>(d =>
         {

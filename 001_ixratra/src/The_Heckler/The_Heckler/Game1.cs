@@ -990,7 +990,10 @@ namespace The_Heckler
                         marketButtonPressed = false;
                     }
                     else
+                    {
                         Error_Call((PlayerIndex)Primary_Pad, "MESSAGE FOR PLAYER " + (Primary_Pad + 1), "A signed in gamer profile is required to unlock the full game.  A LIVE profile is also required.  There are no profiles currently signed in, or the profile is not signed in to LIVE.", new List<string>() { "Ok" }, MessageBoxIcon.Alert);
+                        marketButtonPressed = false;
+                    }
                 }
             }
             else if (!Pause)
