@@ -1124,6 +1124,7 @@ namespace The_Heckler
                 {
                     spriteBatch.Draw(videoTexture, new Vector2(640, 360), null, Color.White, 0, new Vector2(videoTexture.Width / 2, videoTexture.Height / 2), 1.0f, SpriteEffects.None, 0);
                 }
+                if (videoTexture == null) return;
 
                 spriteBatch.Draw(image_sdg_bar, new Vector2(640 - image_sdg_bar.Width / 2, 360 + videoTexture.Height / 2 - image_sdg_bar.Height / 2), Color.White);
                 if (Pause_Counter < 15) spriteBatch.DrawString(Font, "PAUSE", new Vector2(640 - Font.MeasureString("PAUSE").X / 2, 360 + videoTexture.Height / 2 - Font.MeasureString("0").Y / 2 + 2), Color.Yellow, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
@@ -1657,7 +1658,7 @@ namespace The_Heckler
                 {
                     try
                     {
-                        Error.Result = Guide.BeginShowMessageBox(Error.Player, Error.Title, Error.Text, Error.Buttons, 0, MessageBoxIcon.Alert, null, null);
+                        Error.Result = Guide.BeginShowMessageBox(Error.Player, Error.Title, Error.Text, Error.Buttons, 0, Error.Alert, null, null);
                         Error.Requested = false;
                     }
                     catch
@@ -1703,13 +1704,13 @@ namespace The_Heckler
             {
                 IAsyncResult result = Storage_Device.BeginOpenContainer(File_Name, null, null);
                 result.AsyncWaitHandle.WaitOne();
-                StorageContainer container = Storage_Device.EndOpenContainer(result);
+                using StorageContainer container = Storage_Device.EndOpenContainer(result);
                 result.AsyncWaitHandle.Close();
 
                 string filename = File_Name + ".sav";
                 if (container.FileExists(filename)) container.DeleteFile(filename);
 
-                Stream stream = container.CreateFile(filename);
+                using Stream stream = container.CreateFile(filename);
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
                 Save_Set();
                 serializer.Serialize(stream, savegamedata);
@@ -1719,7 +1720,7 @@ namespace The_Heckler
             }
             catch
             {
-
+                Error_Call((PlayerIndex)Primary_Pad, "Save Failed", "Your highscores could not be saved to the Storage Device.", new List<string>() { "Ok" }, MessageBoxIcon.Warning);
             }
         }
         private void LoadData()
@@ -1753,7 +1754,7 @@ namespace The_Heckler
                         DataLoaded = true;
                         return;
                     }
-                    Stream stream = Storage_Container.OpenFile(filename, FileMode.Open);
+                    using Stream stream = Storage_Container.OpenFile(filename, FileMode.Open);
                     XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
 
                     savegamedata = (SaveGameData)serializer.Deserialize(stream);
@@ -1767,6 +1768,7 @@ namespace The_Heckler
             }
             catch
             {
+                if (Storage_Container != null) Storage_Container.Dispose();
                 Error_Call((PlayerIndex)Primary_Pad, "Load Cancelled", "A Storage Device is required to play this game.  If the Storage Device was not removed, your SAVE file may have become corrupted.  Return to the Dashboard and delete " + File_Name + " from your Storage Device", new List<string>() { "Ok" }, MessageBoxIcon.Warning);
                 Press_Start = true;
                 FadeTo(state.Title);
