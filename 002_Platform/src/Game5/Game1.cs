@@ -907,6 +907,7 @@ namespace TEMPLATE
             {
                 if (player.State != MediaState.Stopped) videoTexture = player.GetTexture();
                 if (videoTexture != null) spriteBatch.Draw(videoTexture, new Vector2(640, 360), null, Color.White, 0, new Vector2(videoTexture.Width / 2, videoTexture.Height / 2), 1, SpriteEffects.None, 0);
+                if (videoTexture == null) return;
                 
 
                 spriteBatch.Draw(image_mirovia_bar, new Vector2(640 - image_mirovia_bar.Width / 2, 360 + videoTexture.Height / 2 - image_mirovia_bar.Height / 2), Color.White);
@@ -993,7 +994,7 @@ namespace TEMPLATE
                 {
                     try
                     {
-                        if (Gamer.SignedInGamers[(PlayerIndex)Primary_Pad] == null) Highscore.Keyboard_Result = Guide.BeginShowKeyboardInput((PlayerIndex)Primary_Pad, "NEW HIGHSCORE!", "Enter Name", "Player " + Primary_Pad.ToString(), null, null);
+                        if (Gamer.SignedInGamers[(PlayerIndex)Primary_Pad] == null) Highscore.Keyboard_Result = Guide.BeginShowKeyboardInput((PlayerIndex)Primary_Pad, "NEW HIGHSCORE!", "Enter Name", "Player " + (Primary_Pad + 1), null, null);
                         else Highscore.Keyboard_Result = Guide.BeginShowKeyboardInput((PlayerIndex)Primary_Pad, "NEW HIGHSCORE!", "Enter Name", Gamer.SignedInGamers[(PlayerIndex)Primary_Pad].Gamertag, null, null);
                     }
                     catch
@@ -1008,7 +1009,7 @@ namespace TEMPLATE
                         string input = Guide.EndShowKeyboardInput(Highscore.Keyboard_Result);
                         if (input == null)
                         {
-                            if (Gamer.SignedInGamers[(PlayerIndex)Primary_Pad] == null) input = "Player " + Primary_Pad.ToString();
+                            if (Gamer.SignedInGamers[(PlayerIndex)Primary_Pad] == null) input = "Player " + (Primary_Pad + 1);
                             else input = Gamer.SignedInGamers[(PlayerIndex)Primary_Pad].Gamertag;
                         }
 
@@ -1139,7 +1140,7 @@ namespace TEMPLATE
                 {
                     try
                     {
-                        Error.Result = Guide.BeginShowMessageBox(Error.Player, Error.Title, Error.Text, Error.Buttons, 0, MessageBoxIcon.Alert, null, null);
+                        Error.Result = Guide.BeginShowMessageBox(Error.Player, Error.Title, Error.Text, Error.Buttons, 0, Error.Alert, null, null);
                         Error.Requested = false;
                     }
                     catch { }
@@ -1180,13 +1181,13 @@ namespace TEMPLATE
             {
                 IAsyncResult result = Storage_Device.BeginOpenContainer(File_Name, null, null);
                 result.AsyncWaitHandle.WaitOne();
-                StorageContainer container = Storage_Device.EndOpenContainer(result);
+                using StorageContainer container = Storage_Device.EndOpenContainer(result);
                 result.AsyncWaitHandle.Close();
 
                 string file_name = File_Name + ".sav";
 
                 if (container.FileExists(file_name)) container.DeleteFile(file_name);
-                Stream stream = container.CreateFile(file_name);
+                using Stream stream = container.CreateFile(file_name);
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
 
                 Save_Set();
@@ -1195,7 +1196,7 @@ namespace TEMPLATE
                 stream.Close();
                 container.Dispose();
             }
-            catch { }
+            catch { Error_Call((PlayerIndex)Primary_Pad, "Save Failed", "Your highscores could not be saved to the Storage Device.", new List<string>() {"Ok"}, MessageBoxIcon.Warning); }
         }
         void LoadData()
         {
@@ -1228,7 +1229,7 @@ namespace TEMPLATE
                     }
                     else
                     {
-                        Stream stream = Storage_Container.OpenFile(file_name, FileMode.Open);
+                        using Stream stream = Storage_Container.OpenFile(file_name, FileMode.Open);
                         XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
                         savegamedata = (SaveGameData)serializer.Deserialize(stream);
                         Load_Set();
@@ -1240,6 +1241,7 @@ namespace TEMPLATE
             }
             catch 
             {
+                if (Storage_Container != null) Storage_Container.Dispose();
                 Error_Call((PlayerIndex)Primary_Pad, "Load Cancelled", "A Storage Device is required to play this game.  If the Storage Device was not removed, your SAVE file may have become corrupted.  Return to the Dashboard and delete " + File_Name + " from your Storage Device", new List<string>() {"Ok"}, MessageBoxIcon.Warning);
                 Press_Start = true;
                 FadeTo(state.Title);
