@@ -907,7 +907,7 @@ namespace TEMPLATE
             {
                 if (player.State != MediaState.Stopped) videoTexture = player.GetTexture();
                 if (videoTexture != null) spriteBatch.Draw(videoTexture, new Vector2(640, 360), null, Color.White, 0, new Vector2(videoTexture.Width / 2, videoTexture.Height / 2), 1, SpriteEffects.None, 0);
-                if (videoTexture == null) return;
+                else return;
                 
 
                 spriteBatch.Draw(image_mirovia_bar, new Vector2(640 - image_mirovia_bar.Width / 2, 360 + videoTexture.Height / 2 - image_mirovia_bar.Height / 2), Color.White);

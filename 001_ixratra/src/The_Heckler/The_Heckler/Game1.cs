@@ -1124,7 +1124,7 @@ namespace The_Heckler
                 {
                     spriteBatch.Draw(videoTexture, new Vector2(640, 360), null, Color.White, 0, new Vector2(videoTexture.Width / 2, videoTexture.Height / 2), 1.0f, SpriteEffects.None, 0);
                 }
-                if (videoTexture == null) return;
+                else return;
 
                 spriteBatch.Draw(image_sdg_bar, new Vector2(640 - image_sdg_bar.Width / 2, 360 + videoTexture.Height / 2 - image_sdg_bar.Height / 2), Color.White);
                 if (Pause_Counter < 15) spriteBatch.DrawString(Font, "PAUSE", new Vector2(640 - Font.MeasureString("PAUSE").X / 2, 360 + videoTexture.Height / 2 - Font.MeasureString("0").Y / 2 + 2), Color.Yellow, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
