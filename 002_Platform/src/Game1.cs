@@ -662,7 +662,7 @@ namespace TEMPLATE
 
             if (DalsaZaSection.Move_Duration > 0)
             {
-                DalsaZaSection.Move_Duration -= (int)Math.Abs(DalsaZaSection.Move_Speed);
+                DalsaZaSection.Move_Duration -= Math.Abs(DalsaZaSection.Move_Speed);
                 DalsaZaSection.Move_Amount += DalsaZaSection.Move_Speed;
 
                 if (DalsaZaSection.Move_Duration == 0)

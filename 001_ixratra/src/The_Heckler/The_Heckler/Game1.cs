@@ -1470,7 +1470,7 @@ namespace The_Heckler
         private void Meter_Draw()
         {
             spriteBatch.Draw(image_meter_bottom, new Vector2(200, 360), null, Color.White, 0, new Vector2(image_meter_bottom.Width / 2, image_meter_bottom.Height / 2), 1, SpriteEffects.None, 0);
-            spriteBatch.Draw(image_box, new Rectangle((int)(200 - image_meter_bottom.Width / 2 + 2), (int)(MathHelper.Lerp(360 + image_meter_bottom.Height / 2 - 25, 360 - image_meter_bottom.Height / 2 + 25, Actor.Tolerance / Actor.Tolerance_Max)), image_meter_bottom.Width - 4, (int)(MathHelper.Lerp(0, image_meter_bottom.Height - 50, Actor.Tolerance / Actor.Tolerance_Max))), Color.LightCyan);
+            spriteBatch.Draw(image_box, new Rectangle(200 - image_meter_bottom.Width / 2 + 2, (int)(MathHelper.Lerp(360 + image_meter_bottom.Height / 2 - 25, 360 - image_meter_bottom.Height / 2 + 25, Actor.Tolerance / Actor.Tolerance_Max)), image_meter_bottom.Width - 4, (int)(MathHelper.Lerp(0, image_meter_bottom.Height - 50, Actor.Tolerance / Actor.Tolerance_Max))), Color.LightCyan);
             spriteBatch.Draw(image_meter_top, new Vector2(200, 360), null, Color.White, 0, new Vector2(image_meter_top.Width / 2, image_meter_top.Height / 2), 1, SpriteEffects.None, 0);
             if (Game_Over) spriteBatch.Draw(image_meter_lose_red, new Vector2(200, 360 - image_meter_top.Height / 2 + 50), null, Color.White, 0, new Vector2(image_meter_lose_red.Width / 2, image_meter_lose_red.Height), 1, SpriteEffects.None, 0);
             else
@@ -1546,7 +1546,7 @@ namespace The_Heckler
                     try
                     {
                         if (Gamer.SignedInGamers[(PlayerIndex)Primary_Pad] == null) Highscore.Keyboard_Result = Guide.BeginShowKeyboardInput((PlayerIndex)Primary_Pad, "NEW HIGHSCORE!", "Enter Name", "Player " + Primary_Pad, null, null);
-                        else Highscore.Keyboard_Result = Guide.BeginShowKeyboardInput((PlayerIndex)Primary_Pad, "NEW HIGHSCORE!", "Enter Name", ((Gamer)Gamer.SignedInGamers[(PlayerIndex)Primary_Pad]).Gamertag, null, null);
+                        else Highscore.Keyboard_Result = Guide.BeginShowKeyboardInput((PlayerIndex)Primary_Pad, "NEW HIGHSCORE!", "Enter Name", Gamer.SignedInGamers[(PlayerIndex)Primary_Pad].Gamertag, null, null);
                     }
                     catch
                     {
@@ -1561,7 +1561,7 @@ namespace The_Heckler
                         if (s == null)
                         {
                             if (Gamer.SignedInGamers[(PlayerIndex)Primary_Pad] == null) s = "Player " + Primary_Pad;
-                            else s = ((Gamer)Gamer.SignedInGamers[(PlayerIndex)Primary_Pad]).Gamertag;
+                            else s = Gamer.SignedInGamers[(PlayerIndex)Primary_Pad].Gamertag;
                         }
 
                         if (s.Length > 15) s = s.Remove(15, s.Length - 15);

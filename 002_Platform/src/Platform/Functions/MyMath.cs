@@ -9,12 +9,12 @@ namespace TEMPLATE
 
         public static float GetAngle(Vector2 Vector)
         {
-            return (float)Math.Atan2((double)Vector.X, (double)-Vector.Y);
+            return (float)Math.Atan2(Vector.X, -Vector.Y);
         }
 
         public static Vector2 GetVector(float Angle)
         {
-            return new Vector2((float)Math.Sin((double)Angle), -(float)Math.Cos((double)Angle));
+            return new Vector2((float)Math.Sin(Angle), -(float)Math.Cos(Angle));
         }
 
         public static Vector2 PointTo(Vector2 Source, Vector2 Target)
