@@ -433,7 +433,7 @@ namespace TEMPLATE
 
                 if (Fade > 0)
                 {
-                    spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0) * MathHelper.Lerp(0, 1, (float)Fade / (float)Fade_Speed));
+                    spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), Color.Black * MathHelper.Lerp(0, 1, (float)Fade / (float)Fade_Speed));
                     if (Fade >= Fade_Speed - 1 && TargetState == state.MIROVIA) spriteBatch.DrawString(Font, "LOADING", new Vector2(1280 / 2, 720 / 2), Color.White, 0, new Vector2(Font.MeasureString("LOADING").X / 2, Font.MeasureString("0").Y / 2), 1.0f, SpriteEffects.None, 0);
                 }
 
@@ -778,7 +778,7 @@ namespace TEMPLATE
             int Y1 = 300;
             int Y2 = 154;
 
-            spriteBatch.Draw(image_mirovia_back, Vector2.Zero, new Color(255, 255, 255, 255));
+            spriteBatch.Draw(image_mirovia_back, Vector2.Zero, Color.White);
             spriteBatch.Draw(image_mirovia_coin, new Vector2(1280 / 2, 934/2), null, Color.White, MathHelper.ToRadians(Coin), new Vector2(image_mirovia_coin.Width / 2, image_mirovia_coin.Height / 2), 1.0f, SpriteEffects.None, 0);
             spriteBatch.Draw(image_mirovia_logo, new Vector2(1280 / 2, 934/2), null, Color.White, 0, new Vector2(image_mirovia_logo.Width / 2, image_mirovia_logo.Height / 2), 1.0f, SpriteEffects.None, 0);
 

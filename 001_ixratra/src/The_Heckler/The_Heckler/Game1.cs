@@ -442,7 +442,7 @@ namespace The_Heckler
             FadeScreen();
             if (Fade > 0)
             {
-                spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0) * MathHelper.Lerp(0, 1, (float)Fade / (float)Fade_Speed));
+                spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), Color.Black * MathHelper.Lerp(0, 1, (float)Fade / (float)Fade_Speed));
                 if(Fade >= Fade_Speed - 1)
                     if (TargetState == state.SDG) spriteBatch.DrawString(Font, "LOADING", new Vector2(640, 360), Color.White, 0, new Vector2(Font.MeasureString("LOADING").X / 2, Font.MeasureString("0").Y / 2), 1.0f, SpriteEffects.None, 0);
             }
@@ -495,9 +495,9 @@ namespace The_Heckler
                 image_side_mouth_open = Content.Load<Texture2D>("face/SideMouthOpen");
                 image_pupil = Content.Load<Texture2D>("face/pupil");
 
-                for (int i = 0; i < 3; i++) image_front_brow[i] = Content.Load<Texture2D>("face/FrontBrow" + (i + 1));
+                for (int i = 0; i < image_front_brow.Length; i++) image_front_brow[i] = Content.Load<Texture2D>("face/FrontBrow" + (i + 1));
 
-                for (int i = 0; i < 7; i++) image_heckler[i] = Content.Load<Texture2D>("heckler/Heckler" + (i + 1));
+                for (int i = 0; i < image_heckler.Length; i++) image_heckler[i] = Content.Load<Texture2D>("heckler/Heckler" + (i + 1));
                 image_audience = Content.Load<Texture2D>("misc/audience");
                 image_chairs = Content.Load<Texture2D>("misc/chairs");
                 image_curtain = Content.Load<Texture2D>("misc/curtain");
@@ -515,7 +515,7 @@ namespace The_Heckler
                 say_broken = Content.Load<Song>("song/broken");
                 say_lose = Content.Load<Song>("song/lose");
 
-                for (int i = 0; i < 15; i++)
+                for (int i = 0; i < say_reaction.Length; i++)
                     say_reaction[i] = Content.Load<Song>("song/reaction (" + (i + 1) + ")");
                 for (int i = 0; i < say_mono.Length; i++)
                     say_mono[i] = Content.Load<Song>("song/m" + (i + 1));
@@ -644,7 +644,7 @@ namespace The_Heckler
             {
                 if (DataLoaded && SaveGameRequested == 0)
                 {
-                    spriteBatch.Draw(image_theheckler, new Vector2(500, 150), null, Color.White, 0, new Vector2(), 1.0f, SpriteEffects.None, 0);
+                    spriteBatch.Draw(image_theheckler, new Vector2(500, 150), null, Color.White, 0, Vector2.Zero, 1.0f, SpriteEffects.None, 0);
                     Menu_Draw();
                 }
             }
@@ -877,7 +877,7 @@ namespace The_Heckler
         {
             int y = 300, y_center = 154;
 
-            spriteBatch.Draw(image_sdg_back, Vector2.Zero, new Color(255, 255, 255, 255));
+            spriteBatch.Draw(image_sdg_back, Vector2.Zero, Color.White);
             spriteBatch.Draw(image_sdg_coin, new Vector2(640, 360 + 107), null, Color.White, MathHelper.ToRadians(Coin), new Vector2(image_sdg_coin.Width / 2, image_sdg_coin.Height / 2), 1.0f, SpriteEffects.None, 0);
             spriteBatch.Draw(image_sdg_logo, new Vector2(640, 360 + 107), null, Color.White, 0, new Vector2(image_sdg_logo.Width / 2, image_sdg_logo.Height / 2), 1.0f, SpriteEffects.None, 0);
             spriteBatch.Draw(image_sdg_bar, new Vector2(640 - image_sdg_bar.Width / 2, 72), Color.White);
@@ -1127,13 +1127,13 @@ namespace The_Heckler
                 else return;
 
                 spriteBatch.Draw(image_sdg_bar, new Vector2(640 - image_sdg_bar.Width / 2, 360 + videoTexture.Height / 2 - image_sdg_bar.Height / 2), Color.White);
-                if (Pause_Counter < 15) spriteBatch.DrawString(Font, "PAUSE", new Vector2(640 - Font.MeasureString("PAUSE").X / 2, 360 + videoTexture.Height / 2 - Font.MeasureString("0").Y / 2 + 2), Color.Yellow, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
+                if (Pause_Counter < 15) spriteBatch.DrawString(Font, "PAUSE", new Vector2(640 - Font.MeasureString("PAUSE").X / 2, 360 + videoTexture.Height / 2 - Font.MeasureString("0").Y / 2 + 2), Color.Yellow, 0, Vector2.Zero, 1.0f, SpriteEffects.None, 0);
 
                 spriteBatch.Draw(image_control_b, new Vector2(1152 - image_control_b.Width, 360 + videoTexture.Height / 2 - image_control_b.Height / 2), Color.White);
-                spriteBatch.DrawString(Font, "RETURN TO GAME", new Vector2(1152 - image_control_b.Width - 5 - Font.MeasureString("RETURN TO GAME").X, 360 + videoTexture.Height / 2 - Font.MeasureString("0").Y / 2 + 2), Color.White, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
+                spriteBatch.DrawString(Font, "RETURN TO GAME", new Vector2(1152 - image_control_b.Width - 5 - Font.MeasureString("RETURN TO GAME").X, 360 + videoTexture.Height / 2 - Font.MeasureString("0").Y / 2 + 2), Color.White, 0, Vector2.Zero, 1.0f, SpriteEffects.None, 0);
 
                 spriteBatch.Draw(image_control_back, new Vector2(128, 360 + videoTexture.Height / 2 - image_control_back.Height / 2), Color.White);
-                spriteBatch.DrawString(Font, "QUIT GAME", new Vector2(128 + image_control_back.Width + 5, 360 + videoTexture.Height / 2 - Font.MeasureString("0").Y / 2 + 2), Color.White, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
+                spriteBatch.DrawString(Font, "QUIT GAME", new Vector2(128 + image_control_back.Width + 5, 360 + videoTexture.Height / 2 - Font.MeasureString("0").Y / 2 + 2), Color.White, 0, Vector2.Zero, 1.0f, SpriteEffects.None, 0);
 
                 spriteBatch.Draw(image_video_title, new Vector2(640, 72), null, Color.White, 0, new Vector2(image_video_title.Width / 2, 0), 1.0f, SpriteEffects.None, 0);
                 spriteBatch.Draw(image_control_a, new Vector2(128 + image_control_a.Width / 2, 72 + image_control_a.Height / 2), null, Color.White, 0, new Vector2(image_control_a.Width / 2, image_control_a.Height / 2), 1.0f, SpriteEffects.None, 0);
@@ -1145,7 +1145,7 @@ namespace The_Heckler
             if (showMarketplace == true)
             {
                 spriteBatch.Draw(image_sdg_bar, new Vector2(640 - image_sdg_bar.Width / 2, 360 - image_sdg_bar.Height / 2), Color.White);
-                spriteBatch.DrawString(Font, "CAN YOU HECKLE HIM OFF STAGE?    PRESS [A] TO BUY GAME", new Vector2(640 - Font.MeasureString("CAN YOU HECKLE HIM OFF STAGE?    PRESS [A] TO BUY GAME").X / 2, 360 - Font.MeasureString("0").Y / 2 + 2), Color.Yellow, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
+                spriteBatch.DrawString(Font, "CAN YOU HECKLE HIM OFF STAGE?    PRESS [A] TO BUY GAME", new Vector2(640 - Font.MeasureString("CAN YOU HECKLE HIM OFF STAGE?    PRESS [A] TO BUY GAME").X / 2, 360 - Font.MeasureString("0").Y / 2 + 2), Color.Yellow, 0, Vector2.Zero, 1.0f, SpriteEffects.None, 0);
             }
         }
 
