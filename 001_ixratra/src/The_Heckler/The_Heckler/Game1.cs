@@ -1248,10 +1248,10 @@ namespace The_Heckler
             Actor.Pupil_Left += (Actor.Target_Left - Actor.Pupil_Left) / 3;
             Actor.Pupil_Right += (Actor.Target_Right - Actor.Pupil_Right) / 3;
 
-            float[] num = { 0.1f, 0.1f, 0.25f, 0.50f, 1.0f };
-            float Score_Av = Vis.Frequencies.Sum();
-            Score_Av = MathHelper.Clamp(Score_Av, 0f, 100f);
-            Actor.Mouth_Scale = num[(int)MathHelper.Lerp(0, 4, (Score_Av / 100))];
+            float[] mouthScales = { 0.1f, 0.1f, 0.25f, 0.50f, 1.0f };
+            float Loudness = Vis.Frequencies.Sum();
+            Loudness = MathHelper.Clamp(Loudness, 0f, 100f);
+            Actor.Mouth_Scale = mouthScales[(int)MathHelper.Lerp(0, 4, (Loudness / 100))];
 
             if (Stage_Fade == Stage_Fade_Max && !Actor.Is_Responding && !Game_Over)
             {
