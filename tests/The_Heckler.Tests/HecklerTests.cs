@@ -7,7 +7,7 @@ using The_Heckler;
 using Xunit;
 using Media = Game::Microsoft.Xna.Framework.Media.MediaPlayer;
 
-public class HecklerJobs
+public class HecklerTests
 {
     static string Save_File
     {
@@ -29,7 +29,7 @@ public class HecklerJobs
         To_Menu(d);
         d.Choose(0);
         Assert.Equal("Play", d.Screen);
-        d.Until(() => d.Get<float>("Stage_Fade") == 120);
+        d.Until(() => d.Get<float>("Stage_Fade") == d.Get<float>("Stage_Fade_Max"));
     }
 
     // heckles while he speaks, until done() or the heckle count is reached
@@ -281,7 +281,7 @@ public class HecklerJobs
             d.Until(() => d.Get<int>("SDG.Move_Duration") == 0);
             Assert.Equal(29, d.Get<int>("SDG.Image"));
             d.Tap(Driver.A);
-            d.Until(() => d.Get<float>("SDG.Zoom_Timer") == 20);
+            d.Until(() => d.Get<float>("SDG.Zoom_Timer") == d.Get<float>("SDG.Zoom_Timer_Max"));
             d.Tap(Driver.Back);
             d.Until(() => d.Get<float>("SDG.Zoom_Timer") == 0);
             Assert.Equal("SDG", d.Screen);

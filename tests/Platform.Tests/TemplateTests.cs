@@ -2,7 +2,7 @@ using Microsoft.Xna.Framework.Audio;
 using TEMPLATE;
 using Xunit;
 
-public class TemplateJobs
+public class TemplateTests
 {
     static void To_Menu(Driver d)
     {
@@ -120,7 +120,7 @@ public class TemplateJobs
             d.Until(() => d.Get<int>("DalsaZaSection.Move_Duration") == 0);
             Assert.Equal(28, d.Get<int>("DalsaZaSection.Image"));
             d.Tap(Driver.A);
-            d.Until(() => d.Get<float>("DalsaZaSection.Zoom_Timer") == 20);
+            d.Until(() => d.Get<float>("DalsaZaSection.Zoom_Timer") == d.Get<float>("DalsaZaSection.Zoom_Timer_Max"));
             d.Tap(Driver.B);
             d.Until(() => d.Get<float>("DalsaZaSection.Zoom_Timer") == 0);
             Assert.Equal("MIROVIA", d.Screen);
